@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
-using System.ServiceModel.Description;
 using KactusDiscovery;
 using KSoTipinBD.ServiceReference;
 
@@ -75,16 +74,17 @@ namespace AppServer
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData)
         {
             RequireLogin();
-            List<object> rows;
+            object[] rows;
             lock (tables)
             {
-                if (!tables.TryGetValue(ProviderName, out rows))
+                List<object> table;
+                if (!tables.TryGetValue(ProviderName, out table))
                     throw new FaultException("Unknown provider " + ProviderName + ".");
-                rows = Count >= 0 ? rows.Take(Count).ToList() : rows.ToList();
+                rows = (Count >= 0 ? table.Take(Count) : table).ToArray();
             }
-            RecsOut = rows.Count;
+            RecsOut = rows.Length;
             OwnerData = Params;
-            return rows.ToArray();
+            return rows;
         }
 
         public object AS_DataRequest(string ProviderName, object[] Data)

@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using AppServer;
-using KSoTipinBD;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
