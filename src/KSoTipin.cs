@@ -62,13 +62,16 @@ namespace KSoTipinBD
         }
 
         /// <summary>
-        /// Every call replaces the channel. The previous channel is not closed here.
+        /// Every call replaces the channel. The previous channel is aborted, which releases its
+        /// connection.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKSoTipinWCF>(valueA, valueB).Channel;
         }
 
@@ -81,6 +84,7 @@ namespace KSoTipinBD
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             Object res;
+            DateTime sent = DateTime.UtcNow;
             try
             {
                 res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
@@ -103,6 +107,12 @@ namespace KSoTipinBD
             }
             catch (System.TimeoutException error)
             {
+                // A timeout that used up the whole operation timeout may come after the server
+                // applied the delta, so the delta is not sent again. An earlier one means the
+                // session was dropped.
+                if (DateTime.UtcNow - sent >= ((IClientChannel)com).OperationTimeout)
+                    throw new COMException(error.GetType().FullName + Message);
+
                 InicializaServer();
 
                 res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref  OwnerData);
@@ -565,14 +575,15 @@ namespace KSoTipinBD
         }
 
         /// <summary>
-        /// The only non-AS call that reconnects and retries once after a transport failure or
-        /// timeout.
+        /// The only non-AS call that reconnects and retries once after a transport failure or a
+        /// dropped session.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
             object[] pData;
             object[] opData;
             int result;
+            DateTime sent = DateTime.UtcNow;
 
             try
             {
@@ -598,6 +609,11 @@ namespace KSoTipinBD
             }
             catch (System.TimeoutException error)
             {
+                // A timeout that used up the whole operation timeout may come after the server
+                // ran the SQL, so it is not run again. An earlier one means the session was dropped.
+                if (DateTime.UtcNow - sent >= ((IClientChannel)com).OperationTimeout)
+                    throw new COMException(error.GetType().FullName + "  " + Message);
+
                 InicializaServer();
                 pData = (object[])pDataIN;
                 int result1 = com.EjecutarSQL(pData, out opData, out pStError);

@@ -1,5 +1,9 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
+using System.Threading;
+using AppServer;
 using Xunit;
 
 namespace KSoTipinBD.Tests
@@ -53,6 +57,7 @@ namespace KSoTipinBD.Tests
                 int errors, recs;
                 object owner = null, parameters = DBNull.Value, data;
                 string error;
+                standIn.Restart();
                 standIn.Server.AS_ApplyUpdates("Recovery", new object[] { new object[] { 1 } }, 0, out errors, ref owner);
 
                 standIn.Restart();
@@ -67,6 +72,35 @@ namespace KSoTipinBD.Tests
                 standIn.Restart();
                 var e = Assert.Throws<COMException>(() => standIn.Server.BuscarFechaServidor());
                 Assert.Contains("El tiempo de inactividad ha sido superado", e.Message);
+            }
+        }
+
+        [Fact]
+        public void CallsThatTimedOutAreNotSentAgain()
+        {
+            using (var standIn = new StandIn())
+            {
+                var channel = (IClientChannel)typeof(KSoTipin).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(standIn.Server);
+                channel.OperationTimeout = TimeSpan.FromMilliseconds(500);
+                // Holding the stand-in's table lock keeps the session busy past the operation timeout.
+                var tables = typeof(KSoTipinService).GetField("tables", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                var held = new ManualResetEvent(false);
+                var holder = new Thread(() => { lock (tables) { held.Set(); Thread.Sleep(2000); } });
+                holder.Start();
+                held.WaitOne();
+
+                int errors, recs;
+                object owner = null, parameters = "", data;
+                string error;
+                var e = Assert.Throws<COMException>(() => standIn.Server.AS_ApplyUpdates("Slow", new object[] { new object[] { 1 } }, 0, out errors, ref owner));
+                Assert.Contains("El tiempo de inactividad ha sido superado", e.Message);
+                e = Assert.Throws<COMException>(() => standIn.Server.EjecutarSQL(new object[] { "update t" }, out data, out error));
+                Assert.Contains("El tiempo de inactividad ha sido superado", e.Message);
+
+                holder.Join();
+                using (var other = new StandIn())
+                    other.Server.AS_GetRecords("Slow", -1, out recs, 0, "", ref parameters, ref owner);
+                Assert.Equal(1, recs);
             }
         }
 
