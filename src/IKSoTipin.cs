@@ -1,8 +1,4 @@
 using System;
-using KSoTipinBD.ServiceReference;
-using KSoTipinBD;
-using System.Net.Sockets;
-using System.ServiceModel;
 using System.Runtime.InteropServices;
 
 namespace KSoTipinBD

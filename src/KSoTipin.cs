@@ -1,7 +1,5 @@
 using System;
 using KSoTipinBD.ServiceReference;
-using KSoTipinBD;
-using System.Net.Sockets;
 using System.ServiceModel;
 using KactusDiscovery;
 using System.Runtime.InteropServices;
