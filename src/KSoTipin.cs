@@ -42,7 +42,7 @@ namespace KSoTipinBD
         /// Fixed text used in place of the exception message when a transport or timeout failure is
         /// not retried.
         /// </summary>
-        string Message="El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string InactivityMessage="El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
         /// Rebuilds the channel and replays the last login. It needs Set_Appserver and one
@@ -109,7 +109,7 @@ namespace KSoTipinBD
                 // applied the delta, so the delta is not sent again. An earlier one means the
                 // session was dropped.
                 if (DateTime.UtcNow - sent >= ((IClientChannel)com).OperationTimeout)
-                    throw new COMException(error.GetType().FullName + Message);
+                    throw new COMException(error.GetType().FullName + InactivityMessage);
 
                 InicializaServer();
 
@@ -220,7 +220,7 @@ namespace KSoTipinBD
             catch (System.TimeoutException error)
             {
                 // Here a timeout is not retried. The caller gets the fixed inactivity text.
-                throw new COMException(error.GetType().FullName + Message);
+                throw new COMException(error.GetType().FullName + InactivityMessage);
                 
             }
             catch (Exception error)
@@ -250,7 +250,7 @@ namespace KSoTipinBD
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + Message);
+                throw new COMException(error.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception error)
@@ -279,7 +279,7 @@ namespace KSoTipinBD
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + Message);
+                throw new COMException(error.GetType().FullName + InactivityMessage);
             }
             catch (Exception error)
             {
@@ -307,7 +307,7 @@ namespace KSoTipinBD
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + Message);
+                throw new COMException(error.GetType().FullName + InactivityMessage);
             }
             catch (Exception error)
             {
@@ -338,7 +338,7 @@ namespace KSoTipinBD
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + Message);
+                throw new COMException(error.GetType().FullName + InactivityMessage);
             }
             catch (Exception error)
             {
@@ -423,12 +423,12 @@ namespace KSoTipinBD
             }
             catch (System.ServiceModel.CommunicationException error)
             {
-                throw new COMException(error.GetType().FullName + Message);
+                throw new COMException(error.GetType().FullName + InactivityMessage);
             }
 
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + Message);
+                throw new COMException(error.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception error)
@@ -451,11 +451,11 @@ namespace KSoTipinBD
             }
             catch (System.ServiceModel.CommunicationException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception error)
             {
@@ -475,11 +475,11 @@ namespace KSoTipinBD
             }
             catch (System.ServiceModel.CommunicationException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception error)
             {
@@ -504,11 +504,11 @@ namespace KSoTipinBD
             }
             catch (System.ServiceModel.CommunicationException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception error)
             {
@@ -533,11 +533,11 @@ namespace KSoTipinBD
             }
             catch (System.ServiceModel.CommunicationException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception error)
             {
@@ -560,11 +560,11 @@ namespace KSoTipinBD
             }
             catch (System.ServiceModel.CommunicationException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException error)
             {
-                throw new COMException(error.GetType().FullName + "  " + Message);
+                throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception error)
             {
@@ -610,7 +610,7 @@ namespace KSoTipinBD
                 // A timeout that used up the whole operation timeout may come after the server
                 // ran the SQL, so it is not run again. An earlier one means the session was dropped.
                 if (DateTime.UtcNow - sent >= ((IClientChannel)com).OperationTimeout)
-                    throw new COMException(error.GetType().FullName + "  " + Message);
+                    throw new COMException(error.GetType().FullName + "  " + InactivityMessage);
 
                 InicializaServer();
                 pData = (object[])pDataIN;
