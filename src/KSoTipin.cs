@@ -35,8 +35,8 @@ namespace KSoTipinBD
         /// The endpoint arguments are kept so InicializaServer can rebuild the channel after a
         /// transport failure.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_server;
+        string g_port;
 
         /// <summary>
         /// Fixed text used in place of the exception message when a transport or timeout failure is
@@ -51,7 +51,7 @@ namespace KSoTipinBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_port);
 
             if (ProgramLogin(g_data_in, out  g_data_out, out g_Txterror) == 1)
             {
@@ -65,8 +65,8 @@ namespace KSoTipinBD
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = valueA;
+            g_port = valueB;
 
             if (com != null)
                 ((IClientChannel)com).Abort();
