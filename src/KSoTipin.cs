@@ -130,7 +130,6 @@ namespace KSoTipinBD
         {
             Object res;
             Object[] opa_params;
-            Object[] pParams;
 
             if (CommandText == null)
                 CommandText = "";
@@ -139,13 +138,12 @@ namespace KSoTipinBD
                 Params = "";
 
             if (Params is Object[] && !(Params is DBNull))
-                pParams = (Object[])Params;
+                opa_params = (Object[])Params;
             else
             {
-                pParams = new Object[1];
-                pParams[0] = Params;
+                opa_params = new Object[1];
+                opa_params[0] = Params;
             }
-            opa_params = pParams;
 
             try
             {
@@ -189,18 +187,15 @@ namespace KSoTipinBD
         public Object AS_DataRequest(string ProviderName, Object Data)
         {
             Object[] otData;
-            Object[] pData;
 
             if (!(Data is DBNull))
-               pData = (Object[])Data;
+               otData = (Object[])Data;
             else
             {
-                pData = new object[1];
-                pData[0] = "";
+                otData = new object[1];
+                otData[0] = "";
                 
             }
-
-            otData = pData;
             
             try
             {
@@ -359,10 +354,9 @@ namespace KSoTipinBD
             {
                 g_data_in = p_data_in;
 
-                object[] parametros = (object[])p_data_in;
                 object[] opa_parametros;
 
-                int result = com.ProgramLogin(parametros, out opa_parametros, out p_txtError);
+                int result = com.ProgramLogin((object[])p_data_in, out opa_parametros, out p_txtError);
 
 
                 p_data_out = opa_parametros;
@@ -489,13 +483,11 @@ namespace KSoTipinBD
 
         public void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object pDataOUT)
         {
-            object[] pArrProgramaArray;
             object[] opData_out;
 
             try
             {
-                pArrProgramaArray = (object[])pArrPrograma;
-                com.BuscarPathProgramaArreglo(pArrProgramaArray, pStParams, pStTipUsua, pStCodUsua, out opData_out);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out opData_out);
                 pDataOUT = opData_out;
             }
             catch (System.ServiceModel.FaultException wcfEx)
@@ -518,13 +510,9 @@ namespace KSoTipinBD
 
        public int GenerarRMT(object pDataIN)
         {
-            object[] pData;
-
             try
             {
-                pData = (object[])pDataIN;
-                int result = com.GenerarRMT(pData);
-                return result;
+                return com.GenerarRMT((object[])pDataIN);
                
             }
             catch (System.ServiceModel.FaultException wcfEx)
@@ -547,12 +535,9 @@ namespace KSoTipinBD
 
         public void AsignaEmpresa(object pDataIN)
         {
-            object[] apData;
-
             try
             {
-                apData = (object[])pDataIN;
-                com.AsignaEmpresa(apData);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException wcfEx)
             {
@@ -600,10 +585,10 @@ namespace KSoTipinBD
                 // propagates, and the SQL is not retried.
                 InicializaServer();
                 pData = (object[])pDataIN;
-                int result1 = com.EjecutarSQL(pData, out opData, out pStError);
+                result = com.EjecutarSQL(pData, out opData, out pStError);
                 pDataOUT = opData;
 
-                return result1;
+                return result;
             }
             catch (System.TimeoutException error)
             {
@@ -614,10 +599,10 @@ namespace KSoTipinBD
 
                 InicializaServer();
                 pData = (object[])pDataIN;
-                int result1 = com.EjecutarSQL(pData, out opData, out pStError);
+                result = com.EjecutarSQL(pData, out opData, out pStError);
                 pDataOUT = opData;
 
-                return result1;
+                return result;
             }
             catch (Exception error)
             {
